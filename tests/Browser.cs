@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Web;
 using Xunit;
@@ -11,12 +10,10 @@ namespace Dornetix.Framework.Website.Tests
 {
     /// <summary>
     /// Plays the ASP.NET host and the browser: each request is a new HttpContext whose request
-    /// carries the cookies that the earlier responses set.
+    /// carries the cookies that the last response set.
     /// </summary>
     internal static class Browser
     {
-        private static readonly Dictionary<string, string> cookies = new Dictionary<string, string>();
-
         /// <summary>
         /// What the host tells System.Web: the site's virtual path, and its folder, whose
         /// Web.config holds the site's appSettings.
@@ -33,25 +30,20 @@ namespace Dornetix.Framework.Website.Tests
         /// </summary>
         public static void Open()
         {
-            cookies.Clear();
             HttpContext.Current = null;
             NextRequest();
         }
 
         public static void NextRequest()
         {
+            HttpRequest request = new HttpRequest("", "http://localhost/", "");
             if (HttpContext.Current != null)
             {
                 HttpCookieCollection set = HttpContext.Current.Response.Cookies;
                 for (int i = 0; i < set.Count; i++)
                 {
-                    cookies[set[i].Name] = set[i].Value;
+                    request.Cookies.Set(new HttpCookie(set[i].Name, set[i].Value));
                 }
-            }
-            HttpRequest request = new HttpRequest("", "http://localhost/", "");
-            foreach (KeyValuePair<string, string> cookie in cookies)
-            {
-                request.Cookies.Add(new HttpCookie(cookie.Key, cookie.Value));
             }
             HttpContext.Current = new HttpContext(request, new HttpResponse(TextWriter.Null));
         }
