@@ -36,6 +36,9 @@ namespace Dornetix.Framework.Website.Tests
             CacheManager.ClearAll();
             Assert.Equal("value 3", CacheManager.GetObj("a", Load));
             Assert.Equal("value 4", CacheManager.GetObj("b", Load));
+
+            Assert.Null(CacheManager.GetObj<string>("none", () => null));
+            Assert.Equal("value 5", CacheManager.GetObj("none", Load));
         }
 
         [Fact]

@@ -21,9 +21,10 @@ namespace Dornetix.Framework.Website.Tests
         }
 
         [Fact]
-        public void AddToCookiesAddsToTheQuantityAndKeepsProductsInOneCookie()
+        public void AddToCookiesAddsToTheQuantityInOneCookieKeptForTheGivenDomainAndDays()
         {
-            PutInCart("A1", "2");
+            HttpCookie first = CookiesManager.AddToCookies(Cart, "localhost", 7, "A1", "2");
+            Browser.NextRequest();
             PutInCart("A1", "3");
             HttpCookie cookie = CookiesManager.AddToCookies(Cart, "localhost", 7, "B2", "1");
             Browser.NextRequest();
@@ -32,6 +33,11 @@ namespace Dornetix.Framework.Website.Tests
             Assert.Equal("1", cookie["B2"]);
             Assert.Equal(5, CookiesManager.GetQuantityFromCookies(Cart, "A1"));
             Assert.Equal(1, CookiesManager.GetQuantityFromCookies(Cart, "B2"));
+            foreach (HttpCookie sent in new[] { first, cookie })
+            {
+                Assert.Equal("localhost", sent.Domain);
+                Assert.InRange(sent.Expires, DateTime.Now.AddDays(7).AddMinutes(-1), DateTime.Now.AddDays(7));
+            }
         }
 
         [Fact]

@@ -9,25 +9,30 @@ namespace Dornetix.Framework.Website.CacheHelper {
     public class CacheManager {
         /// <summary>
         /// Loads from sourceGetter only when the key is absent and stores the result; a null result
-        /// is stored as null, so every later call loads again.
+        /// leaves the key absent, so every later call loads again.
         /// </summary>
         public static TData GetObj<TData>(String key, Func<TData> sourceGetter) {
             // The lock object is new on each call, so the lock never blocks another request and
             // concurrent misses each call sourceGetter.
             object lockObj = new object();
-            if (HttpContext.Current.Cache[key] == null) {
+            object cached = HttpContext.Current.Cache[key];
+            if (cached == null) {
                 lock (lockObj) {
                     TData returnData = sourceGetter();
                     SetObj<TData>(key, returnData);
                     return returnData;
                 }
             } else {
-                return (TData)HttpContext.Current.Cache[key];
+                return (TData)cached;
             }
         }
 
         public static void SetObj<TData>(String key, TData data) {
-            HttpContext.Current.Cache[key] = data;
+            if (data == null) {
+                HttpContext.Current.Cache.Remove(key);
+            } else {
+                HttpContext.Current.Cache[key] = data;
+            }
         }
 
         public static void Clear(String key) {

@@ -16,6 +16,8 @@ namespace Dornetix.Framework.Website.CookiesHelper
             if (HttpContext.Current.Request.Cookies[CookiesName] == null)
             {
                 httpCookie = new HttpCookie(CookiesName);
+                httpCookie.Domain = DomainName;
+                httpCookie.Expires = DateTime.Now.AddDays(ExpiresDate);
                 httpCookie[key] = value;
                 HttpContext.Current.Response.Cookies.Add(httpCookie);
                 return httpCookie;
@@ -23,6 +25,8 @@ namespace Dornetix.Framework.Website.CookiesHelper
             else
             {
                 httpCookie = HttpContext.Current.Request.Cookies[CookiesName];
+                httpCookie.Domain = DomainName;
+                httpCookie.Expires = DateTime.Now.AddDays(ExpiresDate);
                 if (httpCookie.Values[key] == null)
                 {
                     httpCookie[key] = value.ToString();
