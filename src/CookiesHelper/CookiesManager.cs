@@ -110,15 +110,15 @@ namespace Dornetix.Framework.Website.CookiesHelper
             if (HttpContext.Current.Request.Cookies[CookiesName] != null)
             {
                 httpCookie = HttpContext.Current.Request.Cookies[CookiesName];
-                if ((httpCookie.Values[key]) != null)
+                if (httpCookie.Values[key] != null)
                 {
-                    if ((Convert.ToInt32(httpCookie[key])) - value <= 0)
+                    if (Convert.ToInt32(httpCookie[key]) - value <= 0)
                     {
                         httpCookie = RemoveProductOnCookies(CookiesName, key);
                     }
                     else
                     {
-                        httpCookie[key] = ((Convert.ToInt32(httpCookie[key])) - value).ToString();
+                        httpCookie[key] = (Convert.ToInt32(httpCookie[key]) - value).ToString();
                     }
                 }
                 // When the cookie exists but the key does not, the unchanged cookie is still sent
@@ -138,7 +138,7 @@ namespace Dornetix.Framework.Website.CookiesHelper
             if (HttpContext.Current.Request.Cookies[CookiesName] != null)
             {
                 httpCookie = HttpContext.Current.Request.Cookies[CookiesName];
-                if ((httpCookie.Values[key]) != null)
+                if (httpCookie.Values[key] != null)
                 {
                     if (value <= 0)
                     {
@@ -166,9 +166,9 @@ namespace Dornetix.Framework.Website.CookiesHelper
             if (HttpContext.Current.Request.Cookies[CookiesName] != null)
             {
                 httpCookie = HttpContext.Current.Request.Cookies[CookiesName];
-                if ((httpCookie.Values[key]) != null)
+                if (httpCookie.Values[key] != null)
                 {
-                    (httpCookie.Values).Remove(key);
+                    httpCookie.Values.Remove(key);
                 }
                 HttpContext.Current.Response.Cookies.Add(httpCookie);
             }
