@@ -14,20 +14,19 @@ namespace Dornetix.Framework.Website.Tests
             Browser.Open();
         }
 
-        private static void PutInCart(string key, string value)
+        private static HttpCookie PutInCart(string key, string value)
         {
-            CookiesManager.AddToCookies(Cart, "localhost", 7, key, value);
+            HttpCookie cookie = CookiesManager.AddToCookies(Cart, "localhost", 7, key, value);
             Browser.NextRequest();
+            return cookie;
         }
 
         [Fact]
         public void AddToCookiesAddsToTheQuantityInOneCookieKeptForTheGivenDomainAndDays()
         {
-            HttpCookie first = CookiesManager.AddToCookies(Cart, "localhost", 7, "A1", "2");
-            Browser.NextRequest();
+            HttpCookie first = PutInCart("A1", "2");
             PutInCart("A1", "3");
-            HttpCookie cookie = CookiesManager.AddToCookies(Cart, "localhost", 7, "B2", "1");
-            Browser.NextRequest();
+            HttpCookie cookie = PutInCart("B2", "1");
 
             Assert.Equal("5", cookie["A1"]);
             Assert.Equal("1", cookie["B2"]);
